@@ -34,7 +34,7 @@ namespace GarviTor.DataFiles.Files.Abstracts
                     // the write cannot clobber an existing file.
                     while (File.Exists(tempOutputFilePath))
                     {
-                        tempOutputFilePath = Path.GetDirectoryName(outputFilePath) + "\\" + Guid.NewGuid().ToString() + Path.GetExtension(outputFilePath);
+                        tempOutputFilePath = Path.Combine(Path.GetDirectoryName(outputFilePath), Guid.NewGuid().ToString() + Path.GetExtension(outputFilePath));
                     }
                 }
 
