@@ -275,7 +275,7 @@ namespace laszip.net
 
         public void write_point(laszip_point point)
         {
-            if (point.record == null || point.record.Length != m_Header.point_data_record_length)
+            if (point.record == null)
             {
                 point.record = new byte[m_Header.point_data_record_length];
             }
