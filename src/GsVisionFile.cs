@@ -28,7 +28,7 @@ namespace GarviTor.DataFiles.Files
         {
             if (FileContents == null)
             {
-                errorMessage = string.Format("Error while writing " + FileID + " file " + FilePath + ": No file contents to write.");
+                errorMessage = "Error while writing " + FileID + " file " + FilePath + ": No file contents to write.";
                 return false;
             }
 
@@ -50,7 +50,7 @@ namespace GarviTor.DataFiles.Files
             // here explicitly.
             if (FileContents == null)
             {
-                errorMessage = string.Format("Error while reading " + FileID + " file " + FilePath + ": File is empty.");
+                errorMessage = "Error while reading " + FileID + " file " + FilePath + ": File is empty.";
                 return false;
             }
 

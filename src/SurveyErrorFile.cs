@@ -240,7 +240,7 @@ namespace GarviTor.DataFiles.Files
 
             try
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(m_FilePath));
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(m_FilePath)));
 
                 // Values are written to three decimals, so reading back loses precision beyond
                 // millimetres if units are metres.

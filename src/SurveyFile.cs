@@ -2,6 +2,7 @@ using GarviTor.Spatial;
 using GarviTor.Utilities.Collections;
 using GarviTor.Utilities.FileHandling;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -60,7 +61,7 @@ namespace GarviTor.DataFiles.Files
 
             // Unlike the other checks, I/O failures from here on are not caught and propagate to
             // the caller.
-            Directory.CreateDirectory(Path.GetDirectoryName(surveyFilepath));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(surveyFilepath)));
 
             using (StreamWriter sw = File.CreateText(surveyFilepath))
             {
@@ -74,23 +75,23 @@ namespace GarviTor.DataFiles.Files
 
                 for (int i = 0; i < controlPointLocations.Count(); i++)
                 {
-                    sw.Write("name: {0}\ttarget: {1:0.000},{2:0.000},{3:0.000}", 
+                    sw.Write(string.Format(CultureInfo.InvariantCulture, "name: {0}\ttarget: {1:0.000},{2:0.000},{3:0.000}",
                         controlPointNames[i],
                         controlPointLocations[i].X,
                         controlPointLocations[i].Y,
-                        controlPointLocations[i].Z);
+                        controlPointLocations[i].Z));
 
                     // The same position offset is written on every line; when it is null the
                     // position field is left out entirely.
                     if (positionOffset != null)
                     {
-                        sw.Write("\tposition: {0:0.000000},{1:0.000000},{2:0.000000}",
+                        sw.Write(string.Format(CultureInfo.InvariantCulture, "\tposition: {0:0.000000},{1:0.000000},{2:0.000000}",
                         positionOffset.X,
                         positionOffset.Y,
-                        positionOffset.Z);
+                        positionOffset.Z));
                     }
 
-                    sw.WriteLine("\ttime: {0:0.000000}", timesOfControlPoints[i]);
+                    sw.WriteLine(string.Format(CultureInfo.InvariantCulture, "\ttime: {0:0.000000}", timesOfControlPoints[i]));
                 }
             }
 

@@ -89,7 +89,7 @@ namespace GarviTor.DataFiles.Files
         {
             if (FileContents == null)
             {
-                errorMessage = string.Format("Error while writing " + FileID + " file " + FilePath + ": No file contents to write.");
+                errorMessage = "Error while writing " + FileID + " file " + FilePath + ": No file contents to write.";
                 return false;
             }
 

@@ -45,7 +45,7 @@ namespace GarviTor.DataFiles.Files.Abstracts
             }
             catch (Exception e)
             {
-                errorMessage = string.Format("Error while reading " + FileID + " file " + FilePath + ": " + e.Message);
+                errorMessage = "Error while reading " + FileID + " file " + FilePath + ": " + e.Message;
                 return false;
             }
 
@@ -70,7 +70,7 @@ namespace GarviTor.DataFiles.Files.Abstracts
             }
             catch(Exception e)
             {
-                errorMessage = string.Format("Error while writing " + FileID + " file " + FilePath + ": " + e.Message);
+                errorMessage = "Error while writing " + FileID + " file " + FilePath + ": " + e.Message;
                 return false;
             }
 

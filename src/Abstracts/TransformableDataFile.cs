@@ -63,7 +63,7 @@ namespace GarviTor.DataFiles.Files.Abstracts
             }
             catch (Exception e)
             {
-                errorMessage = string.Format("Error while reading/transforming/writing " + FileID + " file " + FilePath + " ---> " + outputFilePath + ": " + e.Message);
+                errorMessage = "Error while reading/transforming/writing " + FileID + " file " + FilePath + " ---> " + outputFilePath + ": " + e.Message;
                 return false;
             }
 

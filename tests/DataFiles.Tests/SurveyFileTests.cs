@@ -1,6 +1,7 @@
 using GarviTor.DataFiles.Files;
 using GarviTor.Spatial;
 using GarviTor.Spatial.DataStructures;
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -40,6 +41,11 @@ namespace GarviTor.DataFiles.Tests
         public void SurveyFileHasHeaderAndOneLinePerPoint()
         {
             string path = Path.Combine(TestFiles.NewFolder(), "survey.txt");
+
+            // Numbers stay invariant where the culture's decimal separator is the field separator.
+            var commaCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            commaCulture.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture = commaCulture;
             Assert.True(SurveyFile.WriteSurveyFile(path, new[] { "a", "b" },
                 new[] { new GeoXYZDataPoint(1, 2, 3), new GeoXYZDataPoint(4, 5, 6) }, new[] { 0.5, 1.5 },
                 new GeoXYZDataPoint(0.1, 0.2, 0.3), out string errorMessage), errorMessage);
