@@ -75,23 +75,23 @@ namespace GarviTor.DataFiles.Files
 
                 for (int i = 0; i < controlPointLocations.Count(); i++)
                 {
-                    sw.Write(string.Format(CultureInfo.InvariantCulture, "name: {0}\ttarget: {1:0.000},{2:0.000},{3:0.000}",
+                    sw.Write("name: {0}\ttarget: {1},{2},{3}",
                         controlPointNames[i],
-                        controlPointLocations[i].X,
-                        controlPointLocations[i].Y,
-                        controlPointLocations[i].Z));
+                        controlPointLocations[i].X.ToString(s_TargetFormat, CultureInfo.InvariantCulture),
+                        controlPointLocations[i].Y.ToString(s_TargetFormat, CultureInfo.InvariantCulture),
+                        controlPointLocations[i].Z.ToString(s_TargetFormat, CultureInfo.InvariantCulture));
 
                     // The same position offset is written on every line; when it is null the
                     // position field is left out entirely.
                     if (positionOffset != null)
                     {
-                        sw.Write(string.Format(CultureInfo.InvariantCulture, "\tposition: {0:0.000000},{1:0.000000},{2:0.000000}",
-                        positionOffset.X,
-                        positionOffset.Y,
-                        positionOffset.Z));
+                        sw.Write("\tposition: {0},{1},{2}",
+                        positionOffset.X.ToString(s_PositionFormat, CultureInfo.InvariantCulture),
+                        positionOffset.Y.ToString(s_PositionFormat, CultureInfo.InvariantCulture),
+                        positionOffset.Z.ToString(s_PositionFormat, CultureInfo.InvariantCulture));
                     }
 
-                    sw.WriteLine(string.Format(CultureInfo.InvariantCulture, "\ttime: {0:0.000000}", timesOfControlPoints[i]));
+                    sw.WriteLine("\ttime: {0}", timesOfControlPoints[i].ToString(s_TimeFormat, CultureInfo.InvariantCulture));
                 }
             }
 
