@@ -44,7 +44,7 @@ namespace GarviTor.DataFiles.Files
     /// </summary>
     public class SurveyErrorFile
     {
-        private const char     s_Delimiter = '\t';
+        private const char s_Delimiter = '\t';
         private const int s_HeaderLines = 1;
 
         private int m_NameColumn;
@@ -113,11 +113,9 @@ namespace GarviTor.DataFiles.Files
 
             // Blank lines are dropped before counting, so at least a header plus one data row is
             // required.
-            var lines = File.ReadLines(m_FilePath).Where(line => !string.IsNullOrEmpty(line));
+            var lines = File.ReadLines(m_FilePath).Where(line => !string.IsNullOrEmpty(line)).ToArray();
 
-            var enumerable = lines as string[] ?? lines.ToArray();
-
-            if (enumerable == null || enumerable.Count() < 2)
+            if (lines.Length < 2)
             {
                 errorMessage = "No points in survey error file.";
                 return false;
@@ -161,22 +159,19 @@ namespace GarviTor.DataFiles.Files
                 }
 
                 // The header is skipped unread; column positions come only from the flag.
-                var headerLine = enumerable.First();
-
-
-                var pointLines = enumerable.Skip(1).ToList();
+                var pointLines = lines.Skip(s_HeaderLines).ToList();
 
                 SurveyErrorPoints = new List<SurveyErrorPoint>(pointLines.Count);
 
-                foreach (string l in pointLines)
+                foreach (string line in pointLines)
                 {
-                    var elements = l.Split(s_Delimiter);
+                    var elements = line.Split(s_Delimiter);
 
                     // The Average row written by WriteSurveyErrorFile has the same number of tab
                     // fields as a data row, so it passes this check and is then caught below.
                     if (elements == null || elements.Length != m_ElementsPerLine)
                     {
-                        errorMessage = string.Format("Survey error file data line not in correct format ({0}).", l);
+                        errorMessage = string.Format("Survey error file data line not in correct format ({0}).", line);
                         return false;
                     }
 
@@ -247,13 +242,13 @@ namespace GarviTor.DataFiles.Files
                 string format = "f3";
 
                 // name, time, target, actual, errorNorm, error
-                string headerString = "{0}\t{1}{2}\t{3}\t{4}\t{5}\t{6}\t{7}\t{8}\t{9}\t{10}\t{11}";
+                string lineFormat = "{0}\t{1}{2}\t{3}\t{4}\t{5}\t{6}\t{7}\t{8}\t{9}\t{10}\t{11}";
 
                 using (StreamWriter sw = File.CreateText(m_FilePath))
                 {
                     // The time column and its tab are folded into placeholder {1}, so the
                     // untimestamped layout lacks exactly one column.
-                    sw.WriteLine(string.Format(headerString, 
+                    sw.WriteLine(string.Format(lineFormat, 
                         "%name", 
                         timestampedSurveyErrorPoints ? $"traj time{s_Delimiter}" : "", 
                         "target x", 
@@ -269,30 +264,30 @@ namespace GarviTor.DataFiles.Files
                     );
 
                     double avgErrorNorm = 0;
-                    foreach(var v in SurveyErrorPoints)
+                    foreach (var point in SurveyErrorPoints)
                     {
-                        sw.WriteLine(string.Format(headerString, 
-                            v.Name, 
-                            timestampedSurveyErrorPoints ? $"{v.Time.ToString(format)}{s_Delimiter}" : "",
-                            v.Target.X.ToString(format),
-                            v.Target.Y.ToString(format),
-                            v.Target.Z.ToString(format),
-                            v.Actual.X.ToString(format),
-                            v.Actual.Y.ToString(format),
-                            v.Actual.Z.ToString(format),
-                            v.ErrorNorm.ToString(format),
-                            v.Error.X.ToString(format),
-                            v.Error.Y.ToString(format),
-                            v.Error.Z.ToString(format))
+                        sw.WriteLine(string.Format(lineFormat, 
+                            point.Name, 
+                            timestampedSurveyErrorPoints ? $"{point.Time.ToString(format)}{s_Delimiter}" : "",
+                            point.Target.X.ToString(format),
+                            point.Target.Y.ToString(format),
+                            point.Target.Z.ToString(format),
+                            point.Actual.X.ToString(format),
+                            point.Actual.Y.ToString(format),
+                            point.Actual.Z.ToString(format),
+                            point.ErrorNorm.ToString(format),
+                            point.Error.X.ToString(format),
+                            point.Error.Y.ToString(format),
+                            point.Error.Z.ToString(format))
                         );
 
-                        avgErrorNorm += v.ErrorNorm;
+                        avgErrorNorm += point.ErrorNorm;
                     }
 
                     avgErrorNorm /= SurveyErrorPoints.Count;
                     if (computingAverageErrorNorm)
                     {
-                        sw.WriteLine(string.Format(headerString, "Average",
+                        sw.WriteLine(string.Format(lineFormat, "Average",
                             timestampedSurveyErrorPoints ? $"{s_Delimiter}" : "",
                             "",
                             "",
@@ -310,7 +305,7 @@ namespace GarviTor.DataFiles.Files
             }
             catch(Exception e)
             {
-                errorMessage = ("Error while writing survey error file: " + e.Message);
+                errorMessage = "Error while writing survey error file: " + e.Message;
                 return false;
             }
 
