@@ -26,9 +26,9 @@ namespace GarviTor.DataFiles.Files.Abstracts
 
                 // Paths are compared as plain strings, so the same file spelled differently is not
                 // detected as an overwrite.
-                bool memoryOverwrite = outputFilePath == FilePath;
+                bool overwritingInput = outputFilePath == FilePath;
 
-                if (memoryOverwrite)
+                if (overwritingInput)
                 {
                     // Tries GUID-based names in the same directory until one does not exist, so
                     // the write cannot clobber an existing file.
@@ -55,7 +55,7 @@ namespace GarviTor.DataFiles.Files.Abstracts
 
                 // The original is deleted only after the transformed copy has been fully written,
                 // so a failure before this point leaves the source intact.
-                if (memoryOverwrite)
+                if (overwritingInput)
                 {
                     File.Delete(FilePath);
                     File.Move(tempOutputFilePath, FilePath);
