@@ -55,7 +55,7 @@ namespace GarviTor.DataFiles.Files
             }
 
             // Metadata is shared by reference with the source contents rather than copied.
-            GsVisionFile f = new GsVisionFile(pathToWriteTo)
+            GsVisionFile outputFile = new GsVisionFile(pathToWriteTo)
             {
                 FileContents = new ImagePoseFileContents()
                 {
@@ -68,16 +68,16 @@ namespace GarviTor.DataFiles.Files
             // count and order as the input.
             for (int i = 0; i < FileContents.ImagePoseData.Count; i++)
             {
-                f.FileContents.ImagePoseData.Add(transformationMatrix * FileContents.ImagePoseData[i]);
+                outputFile.FileContents.ImagePoseData.Add(transformationMatrix * FileContents.ImagePoseData[i]);
             }
 
-            if (f.FileContents == null)
+            if (outputFile.FileContents == null)
             {
-                errorMessage = string.Format("Error while writing " + FileID + " file: No file contents to write.");
+                errorMessage = "Error while writing " + FileID + " file: No file contents to write.";
                 return false;
             }
 
-            if (!JsonFileIO<ImagePoseFileContents>.WriteToFile(pathToWriteTo, f.FileContents, FileID, out errorMessage))
+            if (!JsonFileIO<ImagePoseFileContents>.WriteToFile(pathToWriteTo, outputFile.FileContents, FileID, out errorMessage))
             {
                 return false;
             }
