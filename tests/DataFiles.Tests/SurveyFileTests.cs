@@ -45,10 +45,19 @@ namespace GarviTor.DataFiles.Tests
             // Numbers stay invariant where the culture's decimal separator is the field separator.
             var commaCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
             commaCulture.NumberFormat.NumberDecimalSeparator = ",";
+            var previousCulture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = commaCulture;
-            Assert.True(SurveyFile.WriteSurveyFile(path, new[] { "a", "b" },
-                new[] { new GeoXYZDataPoint(1, 2, 3), new GeoXYZDataPoint(4, 5, 6) }, new[] { 0.5, 1.5 },
-                new GeoXYZDataPoint(0.1, 0.2, 0.3), out string errorMessage), errorMessage);
+            string errorMessage;
+            try
+            {
+                Assert.True(SurveyFile.WriteSurveyFile(path, new[] { "a", "b" },
+                    new[] { new GeoXYZDataPoint(1, 2, 3), new GeoXYZDataPoint(4, 5, 6) }, new[] { 0.5, 1.5 },
+                    new GeoXYZDataPoint(0.1, 0.2, 0.3), out errorMessage), errorMessage);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = previousCulture;
+            }
 
             string[] lines = File.ReadAllLines(path);
             Assert.Equal("dimensions: 6", lines[6]);
