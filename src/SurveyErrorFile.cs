@@ -115,7 +115,7 @@ namespace GarviTor.DataFiles.Files
             // required.
             var lines = File.ReadLines(m_FilePath).Where(line => !string.IsNullOrEmpty(line)).ToArray();
 
-            if (lines.Length < 2)
+            if (lines.Length <= s_HeaderLines)
             {
                 errorMessage = "No points in survey error file.";
                 return false;
